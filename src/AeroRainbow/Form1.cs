@@ -155,10 +155,10 @@ namespace AeroRainbow
         //***************************************
         public bool DoRainbow(Color NewColor)
         {
-            if (DesktopWindowManager.DwmIsCompositionEnabled()){
-                DesktopWindowManager.DwmColorParams structColorization;
-                structColorization = new DesktopWindowManager.DwmColorParams();
-                DesktopWindowManager.DwmpGetColorizationParameters(out structColorization);
+            if (DWM.DwmIsCompositionEnabled()){
+                DWM.DwmColorParams structColorization;
+                structColorization = new DWM.DwmColorParams();
+                DWM.DwmpGetColorizationParameters(out structColorization);
                 // The unsigned colorization value is reinterpreted as a signed ARGB value for
                 // Color.
                 Color DesktopColor = Color.FromArgb((int)structColorization.ColorizationColor);
@@ -217,7 +217,7 @@ namespace AeroRainbow
                     structColorization.ColorizationColor = (uint)Color.FromArgb(NewColor.A, R, G, B).ToArgb();
                     // The afterglow is set to the same color as the main colorization.
                     structColorization.ColorizationAfterglow = structColorization.ColorizationColor;
-                    DesktopWindowManager.DwmpSetColorizationParameters(ref structColorization, true);
+                    DWM.DwmpSetColorizationParameters(ref structColorization, true);
                 }
                 return DesktopColor.ToArgb() == NewColor.ToArgb();
             }

@@ -12,10 +12,10 @@ namespace AeroRainbow
         public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
         /// <summary>
-        /// CharSet.Auto marshals the string as Unicode on current Windows, selecting the wide entry
-        /// point.
+        /// CharSet.Unicode hands over the string's own UTF-16 characters, as Auto does on current
+        /// Windows, so the path written into the buffer comes back.
         /// </summary>
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public extern static int SystemParametersInfo(
             uint action,
             uint uParam,

@@ -100,7 +100,7 @@ namespace AeroRainbow
                         // throws.
                         String cWallpaper = new String(Convert.ToChar(0), 256);
                         // 0x0073 is passed as the action to read the wallpaper path into the
-                        // buffer; the string is marshalled with the platform character set.
+                        // buffer; the string is marshalled as UTF-16, so the call fills it in place.
                         NativeWindowApi.SystemParametersInfo(0x0073, (uint) cWallpaper.Length, cWallpaper, 0);
                         cWallpaper = cWallpaper.Substring(0, cWallpaper.IndexOf(Convert.ToChar(0)));
                         
