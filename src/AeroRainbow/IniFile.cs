@@ -24,16 +24,15 @@ namespace Ini
         /// </summary>
         public void IniWriteValue(string Section, string Key, string Value)
         {
-            List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
-            int start = lines.FindIndex(l => IsSection(l, Section)) + 1;
+            List<string> lines = ReadLines();
+            int start = SectionStart(lines, Section);
             if (start == 0)
             {
                 if (Key == null) { return; }
                 lines.Add("[" + Section + "]");
                 start = lines.Count;
             }
-            int end = start;
-            while (end < lines.Count && !lines[end].TrimStart().StartsWith("[")) { end++; }
+            int end = SectionEnd(lines, start);
             if (Key == null)
             {
                 lines.RemoveRange(start - 1, end - start + 1);
@@ -66,18 +65,39 @@ namespace Ini
         /// </summary>
         public string[] GetKeys(string Section)
         {
+            List<string> lines = ReadLines();
+            int start = SectionStart(lines, Section);
+            int end = start > 0 ? SectionEnd(lines, start) : 0;
             List<string> keys = new List<string>();
-            bool inSection = false;
-            if (File.Exists(path))
+            for (int i = start; i < end; i++)
             {
-                foreach (string raw in File.ReadAllLines(path))
-                {
-                    string line = raw.Trim();
-                    if (line.StartsWith("[")) { inSection = IsSection(line, Section); }
-                    else if (inSection && line.Length > 0 && !line.StartsWith(";")) { keys.Add(line); }
-                }
+                string line = lines[i].Trim();
+                if (line.Length > 0 && !line.StartsWith(";")) { keys.Add(line); }
             }
             return keys.ToArray();
+        }
+
+        private List<string> ReadLines()
+        {
+            return File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
+        }
+
+        /// <summary>
+        /// The index of the line after the section's header, or 0 when the section is missing.
+        /// </summary>
+        private static int SectionStart(List<string> lines, string Section)
+        {
+            return lines.FindIndex(l => IsSection(l, Section)) + 1;
+        }
+
+        /// <summary>
+        /// The index of the next section's header, or the line count.
+        /// </summary>
+        private static int SectionEnd(List<string> lines, int start)
+        {
+            int end = start;
+            while (end < lines.Count && !lines[end].TrimStart().StartsWith("[")) { end++; }
+            return end;
         }
 
         private static bool IsSection(string line, string Section)

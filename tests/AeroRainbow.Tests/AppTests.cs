@@ -16,13 +16,12 @@ namespace AeroRainbow.Tests
     {
         Form1 form;
 
-        Form1 Start(string ini)
+        void Start(string ini)
         {
             RainbowEngine.cIniPath = Path.GetTempFileName();
             File.WriteAllText(RainbowEngine.cIniPath, ini);
             RainbowEngine.Colors.Clear();
             form = new Form1();
-            return form;
         }
 
         public void Dispose()
