@@ -357,7 +357,7 @@ namespace AeroRainbow
             RainbowEngine.RainbowTimer.Enabled = false;
             ConfigForm frm=new ConfigForm();
             frm.ShowDialog();
-            RainbowEngine.RainbowTimer.Enabled = true;
+            RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == 0 || RainbowEngine.iColorMode == 1);
             // Tray visibility and the Next color item are read again from RainbowEngine after the
             // dialog closes.
             nf.Visible = RainbowEngine.lTrayIcon;
@@ -381,8 +381,9 @@ namespace AeroRainbow
         //*********************************************
         private void mnuAbout_Click(object sender, EventArgs e)
         {
-            // This marks a dialog open so tray clicks are ignored, but unlike the settings item it
-            // does not check first.
+            // This marks a dialog open so tray clicks are ignored, and like the settings item it
+            // checks first.
+            if (RainbowEngine.iUIShow != 0) { return; }
             RainbowEngine.iUIShow = 1;
             AboutForm frm=new AboutForm();
             frm.ShowDialog();

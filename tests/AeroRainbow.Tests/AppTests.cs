@@ -187,5 +187,18 @@ namespace AeroRainbow.Tests
             Assert.True(RainbowEngine.RainbowTimer.Enabled);
             Assert.False(RainbowEngine.WallpaperTimer.Enabled);
         }
+
+        [Fact]
+        public void ConfigFromTheTrayMenuKeepsTheRainbowTimerOffInWallpaperMode()
+        {
+            Start("[general]\nColorMode=2\n");
+            Timer closer = new Timer { Interval = 200 };
+            closer.Tick += (s, e) => { foreach (ConfigForm f in Application.OpenForms.OfType<ConfigForm>().ToList()) f.Close(); };
+            closer.Start();
+            ((ToolStripMenuItem)typeof(Form1).GetField("mnuConfig", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).PerformClick();
+            closer.Stop();
+            Assert.False(RainbowEngine.RainbowTimer.Enabled);
+            Assert.True(RainbowEngine.WallpaperTimer.Enabled);
+        }
     }
 }
