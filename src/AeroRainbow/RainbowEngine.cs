@@ -118,7 +118,9 @@ namespace AeroRainbow
 
                                     // Shrinking to 32x32 bounds the averaging to 1024 pixels
                                     // whatever the wallpaper size.
-                                    Bitmap imgBitmap = new Bitmap(imgBig.GetThumbnailImage(32, 32, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero));
+                                    Image imgThumb = imgBig.GetThumbnailImage(32, 32, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
+                                    Bitmap imgBitmap = new Bitmap(imgThumb);
+                                    imgThumb.Dispose();
                                     imgBig.Dispose();
                                     long red = 0;
                                     long green = 0;
@@ -172,9 +174,13 @@ namespace AeroRainbow
 
                         // A zero handle yields null from the capture and the Bitmap constructor
                         // throws, which the catch below swallows.
-                        Image imgBig = new Bitmap(RainbowEngine.CaptureActiveWindow(_handle));
+                        Image imgCapture = RainbowEngine.CaptureActiveWindow(_handle);
+                        Image imgBig = new Bitmap(imgCapture);
+                        imgCapture.Dispose();
 
-                        Bitmap imgBitmap = new Bitmap(imgBig.GetThumbnailImage(32, 32, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero));
+                        Image imgThumb = imgBig.GetThumbnailImage(32, 32, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
+                        Bitmap imgBitmap = new Bitmap(imgThumb);
+                        imgThumb.Dispose();
                         imgBig.Dispose();
                         long red = 0;
                         long green = 0;
