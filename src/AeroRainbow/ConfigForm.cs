@@ -33,7 +33,7 @@ namespace AeroRainbow
             // The same defaults as Form1: mode 0, 100 ms, and a shown tray icon.
             IniFile inf = new IniFile(RainbowEngine.cIniPath);
             string s = inf.IniReadValue("general", "ColorMode");
-            cmbColorMode.SelectedIndex = s.Length == 0 ? 0 : int.Parse(s);
+            cmbColorMode.SelectedIndex = s.Length == 0 ? RainbowEngine.COLOR_RANDOM : int.Parse(s);
             s = inf.IniReadValue("general", "interval");
             numInterval.Value = int.Parse(s.Length == 0 ? "100" : s);
             s = inf.IniReadValue("general", "trayicon");
@@ -87,8 +87,8 @@ namespace AeroRainbow
             if (RainbowEngine.RainbowTimer != null)
             {
                 RainbowEngine.RainbowTimer.Interval = (int)numInterval.Value;
-                RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == 0 || RainbowEngine.iColorMode == 1);
-                RainbowEngine.WallpaperTimer.Enabled = (RainbowEngine.iColorMode == 3 || RainbowEngine.iColorMode == 2);
+                RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == RainbowEngine.COLOR_RANDOM || RainbowEngine.iColorMode == RainbowEngine.COLOR_LIST);
+                RainbowEngine.WallpaperTimer.Enabled = (RainbowEngine.iColorMode == RainbowEngine.COLOR_ACTIVEWINDOW || RainbowEngine.iColorMode == RainbowEngine.COLOR_WALLPAPER);
             }
             this.Close();
         }

@@ -43,10 +43,10 @@ namespace AeroRainbow
             string s= inf.IniReadValue("general", "ColorMode");
             // A missing ColorMode means mode 0. A non-numeric value makes int.Parse throw, and
             // then the form is never created.
-            RainbowEngine.iColorMode = s.Length==0 ? 0 : int.Parse(s);
+            RainbowEngine.iColorMode = s.Length==0 ? RainbowEngine.COLOR_RANDOM : int.Parse(s);
             // Next color is offered only in modes 0 and 1, because the wallpaper modes recompute
             // the target every second.
-            mnuNextColor.Visible= RainbowEngine.iColorMode==0 || RainbowEngine.iColorMode==1;
+            mnuNextColor.Visible= RainbowEngine.iColorMode==RainbowEngine.COLOR_RANDOM || RainbowEngine.iColorMode==RainbowEngine.COLOR_LIST;
             //***************************************
             //
             // Create timer
@@ -77,9 +77,9 @@ namespace AeroRainbow
             // The first target is set before the timers start, so the first tick already has a
             // color to move toward.
             MakeNextColor();
-            RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == 0 || RainbowEngine.iColorMode == 1);
+            RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == RainbowEngine.COLOR_RANDOM || RainbowEngine.iColorMode == RainbowEngine.COLOR_LIST);
             // Exactly one timer runs for modes 0 to 3. Any other mode enables neither timer.
-            RainbowEngine.WallpaperTimer.Enabled = (RainbowEngine.iColorMode == 3 || RainbowEngine.iColorMode == 2);
+            RainbowEngine.WallpaperTimer.Enabled = (RainbowEngine.iColorMode == RainbowEngine.COLOR_ACTIVEWINDOW || RainbowEngine.iColorMode == RainbowEngine.COLOR_WALLPAPER);
             //***************************************
             s = inf.IniReadValue("general", "trayicon");
             // A missing value means the icon is shown. Only the exact text "1" shows it.
@@ -357,13 +357,13 @@ namespace AeroRainbow
             RainbowEngine.RainbowTimer.Enabled = false;
             ConfigForm frm=new ConfigForm();
             frm.ShowDialog();
-            RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == 0 || RainbowEngine.iColorMode == 1);
+            RainbowEngine.RainbowTimer.Enabled = (RainbowEngine.iColorMode == RainbowEngine.COLOR_RANDOM || RainbowEngine.iColorMode == RainbowEngine.COLOR_LIST);
             // Tray visibility and the Next color item are read again from RainbowEngine after the
             // dialog closes.
             nf.Visible = RainbowEngine.lTrayIcon;
             RainbowEngine.iUIShow = 0;
             //***************************************
-            mnuNextColor.Visible = RainbowEngine.iColorMode == 0 || RainbowEngine.iColorMode == 1;
+            mnuNextColor.Visible = RainbowEngine.iColorMode == RainbowEngine.COLOR_RANDOM || RainbowEngine.iColorMode == RainbowEngine.COLOR_LIST;
         }
         //*********************************************
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
