@@ -232,12 +232,12 @@ namespace AeroRainbow
         //***************************************
         protected override void WndProc(ref Message m)
         {
-            int WM_CLOSE = 0x0401;//1025
+            int WM_USER_CLOSE = 0x0401;//1025
 
             // The base handler runs first, so normal processing happens before the close request
             // is checked.
             base.WndProc(ref m);
-            if (m.Msg == WM_CLOSE)
+            if (m.Msg == WM_USER_CLOSE)
             {
                 this.Close();
             }

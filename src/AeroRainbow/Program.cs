@@ -24,7 +24,7 @@ namespace AeroRainbow
             Thread.CurrentThread.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
             // This value must equal the one Form1.WndProc checks, or the running copy ignores the
             // request.
-            uint WM_CLOSE = 0x0401;
+            uint WM_USER_CLOSE = 0x0401;
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             bool silent = false;
@@ -47,7 +47,7 @@ namespace AeroRainbow
                     IntPtr ptr = NativeWindowApi.FindWindow(null, "AeroRainbowHNDLR");
                     if (ptr != IntPtr.Zero)
                     {
-                        NativeWindowApi.SendMessage(ptr, WM_CLOSE, 0, 0);
+                        NativeWindowApi.SendMessage(ptr, WM_USER_CLOSE, 0, 0);
                     }
                     Application.Run(new ConfigForm());
                 }
@@ -60,12 +60,12 @@ namespace AeroRainbow
                         {
                             if (MessageBox.Show("Did you really want to close AeroRainbow?", Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                             {
-                                NativeWindowApi.SendMessage(ptr, WM_CLOSE, 0, 0);
+                                NativeWindowApi.SendMessage(ptr, WM_USER_CLOSE, 0, 0);
                             }
                         }
                         else
                         {
-                            NativeWindowApi.SendMessage(ptr, WM_CLOSE, 0, 0);
+                            NativeWindowApi.SendMessage(ptr, WM_USER_CLOSE, 0, 0);
                         }
                     }
                     else

@@ -25,7 +25,7 @@ namespace AeroRainbow
         public static int iColorIndex = 0;
         public static int iColorMode = RainbowEngine.COLOR_RANDOM;
 
-        static DateTime dtWalppaper = DateTime.MinValue;
+        static DateTime dtWallpaper = DateTime.MinValue;
         static IntPtr _handle = new IntPtr(0);
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace AeroRainbow
                                 // Only recompute when the file's write time differs from the last
                                 // one used, so an unchanged wallpaper keeps the current colour and
                                 // costs no decode.
-                                if (!dt.Equals(dtWalppaper))
+                                if (!dt.Equals(dtWallpaper))
                                 {
                                     Image imgBig = new Bitmap(cWallpaper);
 
@@ -150,7 +150,7 @@ namespace AeroRainbow
                                     blue = blue / count;
                                     // The stamp is stored only after a successful average, so a
                                     // failed load is retried on the next tick.
-                                    dtWalppaper = dt;
+                                    dtWallpaper = dt;
                                     RainbowColor = Color.FromArgb((int)red, (int)green, (int)blue);
                                 }
                             }
