@@ -124,7 +124,7 @@ namespace AeroRainbow
                 // The popup is centered on the cursor, shifted 10 px left, and sits 10 px above
                 // the bottom of the primary screen's working area. For example, width 200 at
                 // cursor x 800 gives x = 800 - 100 - 10 = 690.
-                NotiForm.Location = new Point(System.Windows.Forms.Cursor.Position.X - (int)Math.Round((double)(NotiForm.Width / 2)) - 10, Screen.PrimaryScreen.WorkingArea.Height - NotiForm.Height - 10);
+                NotiForm.Location = new Point(System.Windows.Forms.Cursor.Position.X - NotiForm.Width / 2 - 10, Screen.PrimaryScreen.WorkingArea.Height - NotiForm.Height - 10);
                 
                 NotiForm.Show();
             }

@@ -98,11 +98,11 @@ namespace AeroRainbow
                         // The buffer is 256 NUL characters; the path is cut at the first NUL after
                         // the call, so a path that fills all 256 leaves no NUL and Substring
                         // throws.
-                        String cWallpaper = new String(Convert.ToChar(0), 256);
+                        String cWallpaper = new String('\0', 256);
                         // 0x0073 is passed as the action to read the wallpaper path into the
                         // buffer; the string is marshalled as UTF-16, so the call fills it in place.
                         NativeWindowApi.SystemParametersInfo(0x0073, (uint) cWallpaper.Length, cWallpaper, 0);
-                        cWallpaper = cWallpaper.Substring(0, cWallpaper.IndexOf(Convert.ToChar(0)));
+                        cWallpaper = cWallpaper.Substring(0, cWallpaper.IndexOf('\0'));
                         
                         if (File.Exists(cWallpaper))
                         {
